@@ -121,6 +121,10 @@ namespace GG2014
             // The state is set to 1 only after every failure result has returned, so a failed
             // attempt can be retried.
             this.userState = 1;
+            if (this.LoginOK != null)
+            {
+                this.LoginOK(this, EventArgs.Empty);
+            }
 
             //更新网盘处理器的文件输出端。
             this.nDiskPassiveHandler.Initialize(this.PassiveEngine.FileOutter, null);
