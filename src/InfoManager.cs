@@ -89,11 +89,10 @@ namespace GG2014
 
             try
             {
-                string evidence = "";//密码
+                string evidence = pwd;//密码
 
                 this.UserID = UserID;
-                // Initialize is meant to run once per engine. The evidence passed here is always
-                // empty and the pwd argument is never used.
+                // Initialize is meant to run once per engine.
                 logonResult = this.PassiveEngine.Initialize(UserID, evidence, texturl, textport, this.customizeHandler).LogonResult;//初始化。（一次）
             }
             catch (Exception ee)
