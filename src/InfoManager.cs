@@ -14,13 +14,13 @@ namespace GG2014
     public class InfoManager
     {
         public string UserID { get; set; }
-        private static InfoManager host = new InfoManager();
+        private static InfoManager instance = new InfoManager();
 
         public static InfoManager GetInstance()
         {
             // Created eagerly when the class is first used, so the constructor's setup runs once
             // per process.
-            return InfoManager.host;
+            return InfoManager.instance;
         }
 
         public string VUrl { get; set; }
