@@ -89,11 +89,9 @@ namespace GG2014
 
             try
             {
-                string evidence = pwd;//密码
-
                 this.UserID = UserID;
                 // Initialize is meant to run once per engine.
-                logonResult = this.PassiveEngine.Initialize(UserID, evidence, texturl, textport, this.customizeHandler).LogonResult;//初始化。（一次）
+                logonResult = this.PassiveEngine.Initialize(UserID, pwd, texturl, textport, this.customizeHandler).LogonResult;//初始化。（一次）
             }
             catch (Exception ee)
             {
